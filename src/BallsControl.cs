@@ -400,6 +400,7 @@ public class BallsControl : MonoBehaviour {
 	//清理
 	public void clear()
 	{
+		StopAllCoroutines();
 		foreach(Ball tmp in readyBalls)
 		{
 			DestroyImmediate(tmp.gameObject);

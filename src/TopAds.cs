@@ -14,10 +14,21 @@ public class TopAds : MonoBehaviour {
 	{
         topAdsBtn = transform.Find("topAdsUI");
         mAtion = topAdsBtn.GetComponent<MyAtion>();
+        for (int i = 1; i <= 3; i++)
+        {
+            tipLst.Add(transform.Find("tip" + i));
+        }
 	}
 
     public void startTip()
     {
+        // Marks a tip for each ad ball already earned, then polls for a ready ad.
+        for (int i = 0; i < tipLst.Count; i++)
+        {
+            tipLst[i].GetComponent<UnityEngine.UI.Image>().color = i < GameMgr.inst().ballsControl.adsBallNum ? new Color(159, 0, 0) : Color.white;
+        }
+        topAdsBtn.gameObject.SetActive(false);
+        StartCoroutine(checkAds());
     }
 
     private IEnumerator checkAds()

@@ -45,14 +45,15 @@ public class UIcontroller : MonoBehaviour {
         neiTuiUI.show(true);
         runGameUI = transform.Find("gameUI").GetComponent<RunGameUI>();
         adsLoadingUI = transform.Find("adsLoading").GetComponent<ADSLoading>();
-        // EU players see the consent screen until "secretAgree" is nonzero, and gameStart is not
-        // called here for them, even after consent.
+        // EU players see the consent screen until "secretAgree" is nonzero; its agree button starts
+        // the game.
         if (PlatformHelper.inst().isEU()) {
             if (PlayerPrefs.GetInt("secretAgree", 0) == 0) {
                 secretUI.gameObject.SetActive(true);
                 secretUI.showStart();
             } else {
                 secretUI.gameObject.SetActive(false);
+                gameStart();
             }
         }
         else {
@@ -117,10 +118,7 @@ public class UIcontroller : MonoBehaviour {
 
         neiTuiUI.show(false);
         if (type == 0) {
-            // The play count goes up only when it is already nonzero.
-            if (GameMgr.inst().totalPlayNum != 0) {
-                GameMgr.inst().addTotalPlayNum();
-            }
+            GameMgr.inst().addTotalPlayNum();
             // Each new round allows one revive.
             PlayerPrefs.SetInt("isCanRevive", 1);
             GameMgr.inst().ballsControl.myStart();
@@ -259,6 +257,7 @@ public class UIcontroller : MonoBehaviour {
     }
 
     public void exitGame() {
+        Application.Quit();
     }
 
     public bool IsPointerOverUIObject(Vector2 screenPosition)
