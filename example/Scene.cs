@@ -159,6 +159,7 @@ public static class Scene
 		ui.neiTuiUI.getBtn = button("getBtn", neitui.transform, at(300, 300), ui.neiTuiUI.getBtnClick);
 
 		ui.shopUI = panel("shop", c, full);
+		button("shopCloseBtn", ui.shopUI.transform, at(600, 1100), () => ui.shopUI.SetActive(false));
 		ui.loginUI = panel("login", c, full);
 		LoginGifts login = ui.loginUI.AddComponent<LoginGifts>();
 		button("signBtn", ui.loginUI.transform, at(300, 600), login.signBtnClick);
@@ -304,7 +305,7 @@ public static class Scene
 			{
 				Rigidbody2D body = go.GetComponent<Rigidbody2D>();
 				Renderer renderer = go.GetComponent<Renderer>();
-				s.AppendLine(go.name + " at " + go.transform.position + (body == null ? "" : " velocity " + body.velocity) + (renderer == null ? "" : " colour " + renderer.material.color));
+				s.AppendLine(go.name + " at " + go.transform.position + (body == null ? "" : " velocity " + body.velocity) + (renderer == null ? "" : " colour " + renderer.sharedMaterial.color));
 			}
 			return s.ToString();
 		}
