@@ -27,7 +27,7 @@ namespace UnityEngine
 
 	public class PhysicsMaterial2D : Object
 	{
-		public float bounciness, friction;
+		public float bounciness;
 	}
 
 	public class Collider2D : Behaviour

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -80,7 +79,7 @@ public class JobTests : Play
 	[Fact]
 	public void Lasers_TakeOneOffTheirRowOrColumn()
 	{
-		begin(() => blocks.blockPbl = new List<int> { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+		begin(fullBoard);
 		foreach (Block b in Scene.blocks()) b.initText(5, 0);
 		shoot();
 		Block laserH = place(blockType.laserH, 0, -1.5f);
@@ -99,7 +98,7 @@ public class JobTests : Play
 	[Fact]
 	public void EndOfARound_BlocksRiseAndANewRowComes()
 	{
-		begin(() => blocks.blockPbl = new List<int> { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+		begin(fullBoard);
 		Dictionary<Block, float> before = Scene.blocks().ToDictionary(b => b, b => b.transform.position.y);
 		shoot();
 		Scene.returnBalls();
@@ -198,7 +197,7 @@ public class JobTests : Play
 	[Fact]
 	public void ItemButtons_DogAndNewBall()
 	{
-		begin(() => blocks.blockPbl = new List<int> { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+		begin(fullBoard);
 		Scene.press("ironDogBtn");
 		Assert.Equal(gameState.ation, mgr.GetGameState());
 		Block top = Scene.blocks().Last(b => !b.isItem);
@@ -220,11 +219,9 @@ public class JobTests : Play
 	[Fact]
 	public void Promo_ShowsTheImageAndOpensTheLink()
 	{
-		string png = Path.GetTempFileName();
-		File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 1, 0x40, 0, 0, 0, 0xC8 });
-		System.Environment.SetEnvironmentVariable("getImageUrl", "file://" + png + "|https://example.org/game|1");
+		System.Environment.SetEnvironmentVariable("getImageUrl", png(200, 100) + "|https://example.org/game|1");
 		load();
-		Assert.Equal(320, Scene.find("img").GetComponent<Image>().sprite.texture.width);
+		Assert.Equal(200, Scene.find("img").GetComponent<Image>().sprite.texture.width);
 		Assert.NotNull(Scene.find("neituiCloseBtn"));
 		Scene.press("getBtn");
 		Assert.Contains("open url: https://example.org/game", output.ToString());

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -56,6 +57,16 @@ public class Play : IDisposable
 		shoot();
 		Scene.returnBalls();
 		Host.Run(2.5f);
+	}
+
+	protected static void fullBoard() { blocks.blockPbl = new List<int> { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 }; }
+
+	/// <summary>A file that starts as a PNG of that size, as a file:// URL.</summary>
+	protected static string png(byte width, byte height)
+	{
+		string path = Path.GetTempFileName();
+		File.WriteAllBytes(path, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, width, 0, 0, 0, height });
+		return "file://" + path;
 	}
 
 	protected static Block place(blockType type, float x, float y)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -10,8 +9,6 @@ using Xunit;
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class RuleTests : Play
 {
-	static void fullBoard() { blocks.blockPbl = new List<int> { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 }; }
-
 	static Color colour(Block b) { return b.transform.GetChild(0).GetComponent<SpriteRenderer>().color; }
 
 	[Fact]
@@ -219,9 +216,7 @@ public class RuleTests : Play
 		System.Environment.SetEnvironmentVariable("getImageUrl", "file:///no/such/image.png|https://example.org/game|1");
 		load();
 		Assert.Null(Scene.find("neitui"));
-		string png = Path.GetTempFileName();
-		File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 8, 0, 0, 0, 8 });
-		System.Environment.SetEnvironmentVariable("getImageUrl", "file://" + png + "|https://example.org/game|0");
+		System.Environment.SetEnvironmentVariable("getImageUrl", png(8, 8) + "|https://example.org/game|0");
 		load();
 		Assert.NotNull(Scene.find("getBtn"));
 		Assert.Null(Scene.find("neituiCloseBtn"));
