@@ -225,7 +225,7 @@ public class Ball : MonoBehaviour {
 			}
 
 			Block block=other.gameObject.GetComponent<Block>();
-			if(block.btype==blockType.newBall)
+			if(block.btype==blockType.newBall && GameMgr.inst().ballsControl.canCreateNewBall())
 			{
 				Vector3 curPos=other.transform.position;
 

@@ -292,8 +292,8 @@ public class BlockControl : MonoBehaviour
             yield return 0;
         }
         Block component = target.GetComponent<Block>();
-        // Above 5.72 an ordinary block ends the game, while an item there is just despawned. Above
-        // 4.65 a block only queues a warning shake.
+        // Above 5.72 an ordinary block ends the game, while an item there just leaves the list and
+        // is despawned. Above 4.65 a block only queues a warning shake.
         if (target.localPosition.y > 5.72f)
         {
             if (!component.isItem)
@@ -303,6 +303,7 @@ public class BlockControl : MonoBehaviour
             }
             else
             {
+                blockLst.Remove(target);
                 blockPool.Despawn(target);
             }
         }
@@ -403,7 +404,8 @@ public class BlockControl : MonoBehaviour
         Transform laser = blockPool.Spawn(laserEffect);
         GameMgr.inst().musicControl.playSound(soundType.thunder);
         // dir 0 sweeps a row from x -2.4 across 4.8 units and shows the laser. Any other dir
-        // sweeps a column from y 3.45 down 7.35 units. Items hit by the ray are left alone.
+        // sweeps a column from y 3.45 down 7.35 units and returns the laser unshown. Items hit by
+        // the ray are left alone.
         if (dir == 0)
         {
             hits = Physics2D.RaycastAll(new Vector3(-2.4f, pos.y, 0f), new Vector3(1f, 0f, 0f), 4.8f, rayLayer);
@@ -417,6 +419,7 @@ public class BlockControl : MonoBehaviour
         else
         {
             hits = Physics2D.RaycastAll(new Vector3(pos.x, 3.45f, 0f), new Vector3(0f, -1f, 0f), 7.35f, rayLayer);
+            blockPool.Despawn(laser);
         }
         foreach (RaycastHit2D raycastHit2D in hits)
         {

@@ -34,6 +34,8 @@ public class Neitui : MonoBehaviour
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             newtuiUrl = jo.Call<string>("getImageUrl");//获取图片
+            jo.Dispose();
+            jc.Dispose();
             // "0" from the host means no promo; any other value is split on '|' as image URL,
             // link, and a close-button flag.
             if (newtuiUrl != "0")

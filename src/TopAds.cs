@@ -25,7 +25,7 @@ public class TopAds : MonoBehaviour {
         // Marks a tip for each ad ball already earned, then polls for a ready ad.
         for (int i = 0; i < tipLst.Count; i++)
         {
-            tipLst[i].GetComponent<UnityEngine.UI.Image>().color = i < GameMgr.inst().ballsControl.adsBallNum ? new Color(159, 0, 0) : Color.white;
+            tipLst[i].GetComponent<UnityEngine.UI.Image>().color = i < GameMgr.inst().ballsControl.adsBallNum ? new Color(159 / 255f, 0, 0) : Color.white;
         }
         topAdsBtn.gameObject.SetActive(false);
         StartCoroutine(checkAds());
@@ -64,7 +64,7 @@ public class TopAds : MonoBehaviour {
                     {
                         // Marks the slot for this ball before adsAwardBall raises adsBallNum, so
                         // the index points at the slot being earned.
-                        tipLst[GameMgr.inst().ballsControl.adsBallNum].GetComponent<UnityEngine.UI.Image>().color = new Color(159, 0, 0);
+                        tipLst[GameMgr.inst().ballsControl.adsBallNum].GetComponent<UnityEngine.UI.Image>().color = new Color(159 / 255f, 0, 0);
                         GameMgr.inst().ballsControl.adsAwardBall();
                         if (GameMgr.inst().ballsControl.adsBallNum >= 3)
                         {

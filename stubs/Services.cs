@@ -185,10 +185,12 @@ namespace UnityEngine
 	public class Canvas : Behaviour { }
 
 	/// <summary>Stand-in of the Android activity that hosts the game.</summary>
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		/// <summary>The activity answers the environment variable of the method's name, or "0" when unset.</summary>
 		public T Call<T>(string methodName) { return (T)(object)(Environment.GetEnvironmentVariable(methodName) ?? "0"); }
+		/// <summary>No Java reference is held here, so there is nothing to release.</summary>
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

@@ -187,7 +187,7 @@ public class JobTests : Play
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.True(Scene.press("topAdsUI"));
-			Assert.Equal(new Color(159, 0, 0), Scene.find("tip" + (i + 1)).GetComponent<Image>().color);
+			Assert.Equal(new Color(159 / 255f, 0, 0), Scene.find("tip" + (i + 1)).GetComponent<Image>().color);
 			Host.Run(2);
 		}
 		Assert.Equal(4, Scene.balls(false).Count);

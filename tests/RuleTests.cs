@@ -77,6 +77,8 @@ public class RuleTests : Play
 		Host.Run(2);
 		Assert.Equal(gameState.canShoot, mgr.GetGameState());
 		Assert.True(at(top.transform.position.y, 5.1f));
+		Host.Quit();
+		Assert.Equal(Scene.blocks().Count, PlayerPrefs.GetInt("blocksTotalNum"));
 		round();
 		Assert.Equal(gameState.gameOver, mgr.GetGameState());
 		Assert.False(mgr.canSave);
