@@ -66,7 +66,7 @@ public class BallsControl : MonoBehaviour {
 		GameMgr.inst().canSave = true;
 		for(int i=0;i<1;i++)
 		{
-			GameObject tmp = Instantiate(oriBall) as GameObject;
+			GameObject tmp = Instantiate(oriBall);
 			tmp.transform.parent = this.transform;
 			tmp.transform.localPosition = new Vector2(Random.Range(2.7f,3.5f),Random.Range(3.6f,7.0f));
 			tmp.GetComponent<Ball>().ID = i+1;
@@ -100,7 +100,7 @@ public class BallsControl : MonoBehaviour {
 		GameMgr.inst().canSave = true;
 		for(int i=0;i<totalBalls;i++)
 		{
-			GameObject tmp = Instantiate(oriBall) as GameObject;
+			GameObject tmp = Instantiate(oriBall);
 			Ball ball = tmp.GetComponent<Ball>();
 			ball.transform.parent = this.transform;
 			ball.transform.localPosition = new Vector2(Random.Range(2.5f,3.7f),Random.Range(3.6f,7.0f));
@@ -120,7 +120,7 @@ public class BallsControl : MonoBehaviour {
 	public void adsAwardBall()
 	{
 		adsBallNum++;
-		GameObject adsObj = Instantiate(adsBallEffect) as GameObject;
+		GameObject adsObj = Instantiate(adsBallEffect);
 		adsObj.transform.position = new Vector3(0,1.5f,-1);
 		adsObj.transform.localScale = new Vector3(0.5f,0.5f,1);
 
@@ -130,7 +130,7 @@ public class BallsControl : MonoBehaviour {
 		DOTween.Sequence().AppendInterval(0.5f).Insert(0.8f,adsObj.transform.DOScale(new Vector3(2.2f,2.2f,1),0.5f))
 		.Insert(0.8f,adsObj.transform.DOMove(new Vector3(0,4.2f,-1),0.5f)).Append(adsObj.transform.DOScale(new Vector3(1,1,1),0.5f).SetEase(Ease.OutBounce))
 		.AppendCallback(()=> {
-			GameObject tmp = Instantiate(oriBall) as GameObject;
+			GameObject tmp = Instantiate(oriBall);
 			tmp.transform.parent = this.transform;
 			tmp.transform.position = new Vector2(0,4.9f);
 			totalBalls++;
@@ -290,7 +290,7 @@ public class BallsControl : MonoBehaviour {
 		// It is counted and launched at once. resetAndRun adds no force, so the ball falls from
 		// the pickup position.
 		totalBalls++;
-		GameObject tmp = Instantiate(oriBall) as GameObject;
+		GameObject tmp = Instantiate(oriBall);
 		tmp.transform.position = pos;
 		Ball b = tmp.GetComponent<Ball>();
 		b.resetAndRun();

@@ -217,7 +217,7 @@ public class Block : MonoBehaviour {
 
 		}
 
-		mrenderer.color = new Color(R*1f/255f, G*1f/255f,B*1f/255f);
+		mrenderer.color = new Color(R/255f, G/255f,B/255f);
 	}
 
 	public int getColorType(int num){

@@ -125,7 +125,7 @@ public class BlockControl : MonoBehaviour
         {
             for (int j = 0; j < 6; j++)
             {
-                Vector2 pos = startPos6 + new Vector2((float)j * blockGap6, (float)i * moveGapY);
+                Vector2 pos = startPos6 + new Vector2(j * blockGap6, i * moveGapY);
                 createNewBlock(pos);
             }
         }
@@ -182,11 +182,11 @@ public class BlockControl : MonoBehaviour
         Transform block = blockPool.Spawn(tr);
         block.transform.parent = base.transform;
         block.transform.localPosition = pos;
-        float round = (float)GameMgr.inst().shootControl.round * 1f;
+        float round = GameMgr.inst().shootControl.round;
         int playLevel = GameMgr.inst().totalPlayNum / 3;
         playLevel = ((playLevel > 14) ? 14 : playLevel);
         // maxRate falls from 5 to 4.5 as totalPlayNum reaches 42, where the level caps at 14.
-        float maxRate = 5f - (float)playLevel / 14f * 0.5f;
+        float maxRate = 5f - playLevel / 14f * 0.5f;
         // 15% of blocks roll high. At round 10 a normal block gets 7 to 20 and a high one 28 to 50
         // (45 at the cap). Round 0 gives 0.
         int value = (int)Mathf.Ceil((!(Random.Range(0f, 1f) >= 0.85)) ? (round * Random.Range(0.7f, 2f)) : (round * Random.Range(2.8f, maxRate)));
@@ -372,7 +372,7 @@ public class BlockControl : MonoBehaviour
         Vector2 offset = ((rowCount == 5) ? offsetXY5 : offsetXY6);
         for (int i = 0; i < rowCount; i++)
         {
-            Vector2 pos = startPos + new Vector2((float)i * gap, 0f) + offset * Random.Range(-1f, 1f);
+            Vector2 pos = startPos + new Vector2(i * gap, 0f) + offset * Random.Range(-1f, 1f);
             createNewBlock(pos);
         }
         // Blocks near the top shake for 1.5s before the next shot is allowed.
@@ -409,7 +409,7 @@ public class BlockControl : MonoBehaviour
         if (dir == 0)
         {
             hits = Physics2D.RaycastAll(new Vector3(-2.4f, pos.y, 0f), new Vector3(1f, 0f, 0f), 4.8f, rayLayer);
-            if ((bool)laser)
+            if (laser)
             {
                 laser.transform.localPosition = new Vector3(laser.transform.localPosition.x, localPos.y, -2f);
                 laser.localEulerAngles = new Vector3(0f, 0f, 0f);
