@@ -227,9 +227,7 @@ public class Ball : MonoBehaviour {
 			Block block=other.gameObject.GetComponent<Block>();
 			if(block.btype==blockType.newBall && GameMgr.inst().ballsControl.canCreateNewBall())
 			{
-				Vector3 curPos=other.transform.position;
-
-				GameMgr.inst().ballsControl.createBall(curPos);
+				GameMgr.inst().ballsControl.createBall(other.transform.position);
 				block.destroyItem(blockType.newBall);		
 			}
 			else if(block.btype==blockType.beBig && !isBig)
@@ -245,8 +243,7 @@ public class Ball : MonoBehaviour {
 				this.transform.localScale=new Vector3(oriScale,oriScale,1);
 				if(GameMgr.inst().ballsControl.canCreateNewBall())
 				{
-					Vector3 curPos=other.transform.position;
-					GameMgr.inst().ballsControl.createBall(curPos);
+					GameMgr.inst().ballsControl.createBall(other.transform.position);
 					block.destroyItem(blockType.beBig);
 				}
 			}
@@ -311,8 +308,7 @@ public class Ball : MonoBehaviour {
 		{
 			if(bottomForce)
 			{
-				int curDir;
-				curDir=thisRigidbody.velocity.x>0?1:-1;
+				int curDir=thisRigidbody.velocity.x>0?1:-1;
 				//如果停下来那么让小球方向反方向运动
 				if(thisRigidbody.velocity==Vector2.zero || curDir!=dir)
 				{

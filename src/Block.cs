@@ -150,8 +150,7 @@ public class Block : MonoBehaviour {
 			GameMgr.inst().musicControl.playSound(soundType.pengzhuang);
 			text.text = ""+curNum;
 
-			int colortype = getColorType(curNum);
-				changeColor(colortype);
+			changeColor(getColorType(curNum));
 				
 			doTween();
 		}

@@ -81,8 +81,7 @@ public class BlockControl : MonoBehaviour
         PlayerPrefs.SetInt("blocksTotalNum", blockLst.Count);
         for (int i = 0; i < blockLst.Count; i++)
         {
-            Block component = blockLst[i].GetComponent<Block>();
-            component.save(i);
+            blockLst[i].GetComponent<Block>().save(i);
         }
         int count = emptyPos.Count;
         PlayerPrefs.SetInt("emptyPosCount", count);
@@ -254,10 +253,9 @@ public class BlockControl : MonoBehaviour
         {
             Vector2 itemPos = emptyPos[Random.Range(0, emptyPos.Count)];
             emptyPos.Remove(itemPos);
-            // Item enum values sit one above their index in blocks.
-            int typeIndex = (int)type;
             GameMgr.inst().setGameState(gameState.ation);
-            createNewBlock(itemPos, blocks[typeIndex - 1], true);
+            // Item enum values sit one above their index in blocks.
+            createNewBlock(itemPos, blocks[(int)type - 1], true);
             return true;
         }
         return false;

@@ -132,7 +132,7 @@ public class ClickTest : MonoBehaviour
 
 		PointerEventData eventDataCurrentPosition = new PointerEventData (EventSystem.current);
 
-		eventDataCurrentPosition.position = new Vector2 (screenPosition.x, screenPosition.y);
+		eventDataCurrentPosition.position = screenPosition;
 
 		List<RaycastResult> results = new List<RaycastResult>();
 

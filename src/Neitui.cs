@@ -74,8 +74,7 @@ public class Neitui : MonoBehaviour
         {
             Texture2D texture = www.texture;
             img.gameObject.SetActive(true);
-            Sprite newSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            img.sprite = newSprite;
+            img.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             this.gameObject.SetActive(true);
             closeBtn.gameObject.SetActive(true);
             getBtn.SetActive(true);
