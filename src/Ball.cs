@@ -25,13 +25,13 @@ public class Ball : MonoBehaviour {
 
 	private int collisionNum=0;
 	private float defaultDrag=0.5f;
-	private float defaulfGravityScale=1;
+	private float defaultGravityScale=1;
 	private CircleCollider2D mcollider2D;
 	private Rigidbody2D thisRigidbody;
 	private bool bottomForce=false;
 	private  int dir=1;
 	private bool isBig;
-	private int someBlockColliderCount=0;
+	private int sameBlockColliderCount=0;
 	private int preBlockId=999;
 	[HideInInspector]
 	public bool isTriggerTopPool=false;
@@ -51,7 +51,7 @@ public class Ball : MonoBehaviour {
 
 		// These inspector values are cached so they can be restored after a launch zeroes them.
 		defaultDrag=thisRigidbody.drag;
-		defaulfGravityScale=thisRigidbody.gravityScale;
+		defaultGravityScale=thisRigidbody.gravityScale;
 	}
 	
 	void Start () {
@@ -106,7 +106,7 @@ public class Ball : MonoBehaviour {
 			if(collisionNum==1)
 			{
 				thisRigidbody.drag=defaultDrag;
-				thisRigidbody.gravityScale=defaulfGravityScale;
+				thisRigidbody.gravityScale=defaultGravityScale;
 				StartCoroutine(checkedLock());
 			}
 
@@ -131,8 +131,8 @@ public class Ball : MonoBehaviour {
 				// On the fourth consecutive hit of the same block (count reaches 3), the ball is
 				// stopped and kicked upward with random sideways jitter. This breaks a loop of
 				// bouncing on one block.
-				someBlockColliderCount++;
-				if(someBlockColliderCount>=3)
+				sameBlockColliderCount++;
+				if(sameBlockColliderCount>=3)
 				{
 					thisRigidbody.velocity = new Vector2(0,0);
 					thisRigidbody.AddForce(new Vector2(0,stopPower)+new Vector2(Random.Range(-stopPowerOffset,stopPowerOffset),0),ForceMode2D.Impulse);
@@ -140,7 +140,7 @@ public class Ball : MonoBehaviour {
 			}
 			else
 			{
-				someBlockColliderCount = 0;
+				sameBlockColliderCount = 0;
 			}
 			preBlockId=mBlock.Id;
 
@@ -159,7 +159,7 @@ public class Ball : MonoBehaviour {
 			if(collisionNum==1)
 			{
 				thisRigidbody.drag=defaultDrag;
-				thisRigidbody.gravityScale=defaulfGravityScale;
+				thisRigidbody.gravityScale=defaultGravityScale;
 				StartCoroutine(checkedLock());
 			}
 		}
@@ -174,7 +174,7 @@ public class Ball : MonoBehaviour {
 				dir=thisRigidbody.velocity.x>0?1:-1;
 				thisRigidbody.Sleep();
 				thisRigidbody.drag=defaultDrag;
-				thisRigidbody.gravityScale=defaulfGravityScale;
+				thisRigidbody.gravityScale=defaultGravityScale;
 				thisRigidbody.velocity = new Vector2(0,0);
 				thisRigidbody.AddForce(new Vector2(dir*horizontalPower,-1),ForceMode2D.Impulse);
 			}
@@ -220,7 +220,7 @@ public class Ball : MonoBehaviour {
 			if(collisionNum==1)
 			{
 				thisRigidbody.drag=defaultDrag;
-				thisRigidbody.gravityScale=defaulfGravityScale;
+				thisRigidbody.gravityScale=defaultGravityScale;
 				StartCoroutine(checkedLock());
 			}
 
@@ -282,7 +282,7 @@ public class Ball : MonoBehaviour {
 		this.transform.gameObject.layer = 8;
 		thisRigidbody.drag=defaultDrag;
 		thisRigidbody.simulated=true;
-		thisRigidbody.gravityScale=defaulfGravityScale;
+		thisRigidbody.gravityScale=defaultGravityScale;
 		curType=ballState.run;
 		StartCoroutine(checkedLock());
 	}

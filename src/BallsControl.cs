@@ -37,8 +37,8 @@ public class BallsControl : MonoBehaviour {
 	int curTime = 0;
 	int curScore = 0;
 	Vector2 shootDir;
-	int h;
-	int s;
+	int min;
+	int sec;
 
 	string timeStr = string.Empty;
 
@@ -349,22 +349,22 @@ public class BallsControl : MonoBehaviour {
 		{
 			// Shows minutes:seconds with zero padding. For example, 125 gives "02:05". The text is
 			// set before the count increments, so it starts at "00:00".
-			h = curTime/60;
-			s = curTime%60;
-			if(h<10 && s<10)
+			min = curTime/60;
+			sec = curTime%60;
+			if(min<10 && sec<10)
 			{
-				timeTxt.text = "0"+h+":0"+s;
+				timeTxt.text = "0"+min+":0"+sec;
 			}
-			else if(h<10)
+			else if(min<10)
 			{
-				timeTxt.text = "0"+h+":"+s;
+				timeTxt.text = "0"+min+":"+sec;
 			}
-			else if(s<10)
+			else if(sec<10)
 			{
-				timeTxt.text = ""+h+":0"+s;
+				timeTxt.text = ""+min+":0"+sec;
 			}
 			else
-				timeTxt.text = ""+h+":"+s;
+				timeTxt.text = ""+min+":"+sec;
 			
 			curTime++;
 			yield return new WaitForSeconds(1);

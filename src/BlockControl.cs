@@ -176,9 +176,9 @@ public class BlockControl : MonoBehaviour
         }
     }
 
-    public void createNewBlock(Vector2 pos, GameObject tr, bool havaAtion = false)
+    public void createNewBlock(Vector2 pos, GameObject prefab, bool havaAtion = false)
     {
-        Transform block = blockPool.Spawn(tr);
+        Transform block = blockPool.Spawn(prefab);
         block.transform.parent = base.transform;
         block.transform.localPosition = pos;
         float round = GameMgr.inst().shootControl.round;
@@ -198,13 +198,13 @@ public class BlockControl : MonoBehaviour
             Vector3 oriPos = block.transform.localPosition;
             Vector2 localScale = block.transform.localScale;
             block.transform.localPosition = new Vector3(0.27f, 4.28f, -1f);
-            Tween tween = block.transform.DOScale(new Vector2(1.5f, 1.5f), 0.5f).SetEase(Ease.OutBounce);
-            Tween tween2 = block.transform.DOLocalMove(new Vector2(oriPos.x, oriPos.y), 0.5f);
+            Tween growTween = block.transform.DOScale(new Vector2(1.5f, 1.5f), 0.5f).SetEase(Ease.OutBounce);
+            Tween moveTween = block.transform.DOLocalMove(new Vector2(oriPos.x, oriPos.y), 0.5f);
             // The block grows to 1.5 by 0.5s and holds until 1s. It then flies to its slot while
             // shrinking back, finishing at 1.5s. The callback snaps it to the slot and restores
             // the state that was set before the spawn.
-            DOTween.Sequence().Append(tween).AppendInterval(0.5f)
-                .Append(tween2)
+            DOTween.Sequence().Append(growTween).AppendInterval(0.5f)
+                .Append(moveTween)
                 .Insert(1f, block.transform.DOScale(localScale, 0.5f))
                 .AppendCallback(delegate
                 {
@@ -289,12 +289,12 @@ public class BlockControl : MonoBehaviour
             target.localPosition = Vector3.MoveTowards(target.localPosition, toPos, Time.deltaTime * blockMoveSpeed);
             yield return 0;
         }
-        Block component = target.GetComponent<Block>();
+        Block block = target.GetComponent<Block>();
         // Above 5.72 an ordinary block ends the game, while an item there just leaves the list and
         // is despawned. Above 4.65 a block only queues a warning shake.
         if (target.localPosition.y > 5.72f)
         {
-            if (!component.isItem)
+            if (!block.isItem)
             {
                 waringLst.Add(target);
                 GameMgr.inst().setGameState(gameState.gameOver);
@@ -305,7 +305,7 @@ public class BlockControl : MonoBehaviour
                 blockPool.Despawn(target);
             }
         }
-        else if (target.localPosition.y > 4.65f && !component.isItem)
+        else if (target.localPosition.y > 4.65f && !block.isItem)
         {
             willWaringLst.Add(target);
         }
@@ -419,12 +419,12 @@ public class BlockControl : MonoBehaviour
             hits = Physics2D.RaycastAll(new Vector3(pos.x, 3.45f, 0f), new Vector3(0f, -1f, 0f), 7.35f, rayLayer);
             blockPool.Despawn(laser);
         }
-        foreach (RaycastHit2D raycastHit2D in hits)
+        foreach (RaycastHit2D hit in hits)
         {
-            Block component = raycastHit2D.transform.GetComponent<Block>();
-            if (!component.isItem)
+            Block block = hit.transform.GetComponent<Block>();
+            if (!block.isItem)
             {
-                component.updateText(1);
+                block.updateText(1);
             }
         }
     }

@@ -14,11 +14,11 @@ public class DogItem : MonoBehaviour
         // Only ordinary blocks on layer 9 are eaten.
         if (other.gameObject.layer == 9)
         {
-            Block component = other.gameObject.GetComponent<Block>();
-            if (!component.isItem)
+            Block block = other.gameObject.GetComponent<Block>();
+            if (!block.isItem)
             {
                 GameMgr.inst().musicControl.playSound(soundType.dogEat);
-                component.updateTextTotal();
+                block.updateTextTotal();
             }
         }
     }

@@ -12,7 +12,7 @@ public class Neitui : MonoBehaviour
     public GameObject getBtn;
     private string imgUrl = string.Empty;
     private string pathUrl = string.Empty;
-    private string newtuiUrl = string.Empty;
+    private string neituiUrl = string.Empty;
     private bool showCloseBtn = true;
 
     void Start()
@@ -33,18 +33,18 @@ public class Neitui : MonoBehaviour
         {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            newtuiUrl = jo.Call<string>("getImageUrl");//获取图片
+            neituiUrl = jo.Call<string>("getImageUrl");//获取图片
             jo.Dispose();
             jc.Dispose();
             // "0" from the host means no promo; any other value is split on '|' as image URL,
             // link, and a close-button flag.
-            if (newtuiUrl != "0")
+            if (neituiUrl != "0")
             {
-                string[] newtuiUrlArry = newtuiUrl.Split('|');
-                imgUrl = newtuiUrlArry[0];
-                pathUrl = newtuiUrlArry[1];
+                string[] neituiUrlArray = neituiUrl.Split('|');
+                imgUrl = neituiUrlArray[0];
+                pathUrl = neituiUrlArray[1];
                 // Any third field other than "0" shows the close button.
-                showCloseBtn = newtuiUrlArry[2] == "0" ? false : true;
+                showCloseBtn = neituiUrlArray[2] == "0" ? false : true;
             }
             if (imgUrl != string.Empty)
             {

@@ -39,8 +39,8 @@ public class dotweenTest : MonoBehaviour {
             transform.DORewind(false);
             Debug.Log(">>>>>>>>>>>>>>>>>>>stop");
 
-            GameObject bitTxt = GameObject.Instantiate(addTxt);
-            bitTxt.transform.position = new Vector3(0, 1.5f);
+            GameObject addObj = GameObject.Instantiate(addTxt);
+            addObj.transform.position = new Vector3(0, 1.5f);
             GameObject bigObj = GameObject.Instantiate(bigTxt);
             bigObj.transform.position = new Vector3(0, 1);
 
