@@ -134,7 +134,7 @@ public class Ball : MonoBehaviour {
 				sameBlockColliderCount++;
 				if(sameBlockColliderCount>=3)
 				{
-					thisRigidbody.velocity = new Vector2(0,0);
+					thisRigidbody.velocity = Vector2.zero;
 					thisRigidbody.AddForce(new Vector2(0,stopPower)+new Vector2(Random.Range(-stopPowerOffset,stopPowerOffset),0),ForceMode2D.Impulse);
 				}
 			}
@@ -175,7 +175,7 @@ public class Ball : MonoBehaviour {
 				thisRigidbody.Sleep();
 				thisRigidbody.drag=defaultDrag;
 				thisRigidbody.gravityScale=defaultGravityScale;
-				thisRigidbody.velocity = new Vector2(0,0);
+				thisRigidbody.velocity = Vector2.zero;
 				thisRigidbody.AddForce(new Vector2(dir*horizontalPower,-1),ForceMode2D.Impulse);
 			}
 		} 
@@ -183,7 +183,7 @@ public class Ball : MonoBehaviour {
 		{
 			// Setting the state to toUp stops further block hits from counting on the way up,
 			// because those handlers require run.
-			thisRigidbody.velocity=	new Vector3(0,0,0);
+			thisRigidbody.velocity=Vector2.zero;
 			curType=ballState.toUp;
 			thisRigidbody.AddForce(new Vector2(0,upPower),ForceMode2D.Impulse); 
 			GameMgr.inst().musicControl.playSound(soundType.huishou);
@@ -256,7 +256,7 @@ public class Ball : MonoBehaviour {
 	/// </summary>
 	public void startRun(Vector2 dir)
 	{
-		GetComponent<Rigidbody2D>().velocity=new Vector3(0,0,0);
+		GetComponent<Rigidbody2D>().velocity=Vector2.zero;
 		GetComponent<TrailRenderer>().enabled=true;
 		collisionNum=0;
 		physicsMaterial2D.bounciness = bounciness;

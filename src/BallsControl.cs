@@ -128,7 +128,7 @@ public class BallsControl : MonoBehaviour {
 		// and raise it to y 4.2, ending at 1.3 s. The bounce back to scale 1 ends at 1.8 s. Only
 		// then is the ball added.
 		DOTween.Sequence().AppendInterval(0.5f).Insert(0.8f,adsObj.transform.DOScale(new Vector3(2.2f,2.2f,1),0.5f))
-		.Insert(0.8f,adsObj.transform.DOMove(new Vector3(0,4.2f,-1),0.5f)).Append(adsObj.transform.DOScale(new Vector3(1,1,1),0.5f).SetEase(Ease.OutBounce))
+		.Insert(0.8f,adsObj.transform.DOMove(new Vector3(0,4.2f,-1),0.5f)).Append(adsObj.transform.DOScale(Vector3.one,0.5f).SetEase(Ease.OutBounce))
 		.AppendCallback(()=> {
 			GameObject tmp = Instantiate(oriBall);
 			tmp.transform.parent = this.transform;

@@ -410,7 +410,7 @@ public class BlockControl : MonoBehaviour
             if (laser)
             {
                 laser.transform.localPosition = new Vector3(laser.transform.localPosition.x, localPos.y, -2f);
-                laser.localEulerAngles = new Vector3(0f, 0f, 0f);
+                laser.localEulerAngles = Vector3.zero;
                 laser.GetComponent<LaserDestroyTime>().StartRun();
             }
         }

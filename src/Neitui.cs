@@ -44,7 +44,7 @@ public class Neitui : MonoBehaviour
                 imgUrl = neituiUrlArray[0];
                 pathUrl = neituiUrlArray[1];
                 // Any third field other than "0" shows the close button.
-                showCloseBtn = neituiUrlArray[2] == "0" ? false : true;
+                showCloseBtn = neituiUrlArray[2] != "0";
             }
             if (imgUrl != string.Empty)
             {

@@ -45,7 +45,7 @@ public class forceTest : MonoBehaviour {
             GetComponent<Rigidbody2D>().AddForce(new Vector2(10,0).normalized*2,ForceMode2D.Impulse);
             // Zeroing the velocity cancels the first impulse, so only the diagonal one of
             // magnitude 2 takes effect.
-            GetComponent<Rigidbody2D>().velocity = new Vector3(0,0,0);
+            GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 
             GetComponent<Rigidbody2D>().AddForce(new Vector2(10, 10).normalized * 2, ForceMode2D.Impulse);
         }
