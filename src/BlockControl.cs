@@ -103,7 +103,7 @@ public class BlockControl : MonoBehaviour
         {
             int type = PlayerPrefs.GetInt("blockType" + i);
             Transform block = blockPool.Spawn(blocks[type]);
-            block.transform.parent = base.transform;
+            block.transform.parent = transform;
             totalBlocks = totalBlocks + 1;
             block.GetComponent<Block>().loadSave(i);
             blockLst.Add(block);
@@ -179,16 +179,16 @@ public class BlockControl : MonoBehaviour
     public void createNewBlock(Vector2 pos, GameObject prefab, bool havaAtion = false)
     {
         Transform block = blockPool.Spawn(prefab);
-        block.transform.parent = base.transform;
+        block.transform.parent = transform;
         block.transform.localPosition = pos;
         float round = GameMgr.inst().shootControl.round;
         int playLevel = GameMgr.inst().totalPlayNum / 3;
-        playLevel = ((playLevel > 14) ? 14 : playLevel);
+        playLevel = playLevel > 14 ? 14 : playLevel;
         // maxRate falls from 5 to 4.5 as totalPlayNum reaches 42, where the level caps at 14.
         float maxRate = 5f - playLevel / 14f * 0.5f;
         // 15% of blocks roll high. At round 10 a normal block gets 7 to 20 and a high one 28 to 50
         // (45 at the cap). Round 0 gives 0.
-        int value = (int)Mathf.Ceil((!(Random.Range(0f, 1f) >= 0.85)) ? (round * Random.Range(0.7f, 2f)) : (round * Random.Range(2.8f, maxRate)));
+        int value = (int)Mathf.Ceil(Random.Range(0f, 1f) < 0.85 ? round * Random.Range(0.7f, 2f) : round * Random.Range(2.8f, maxRate));
         // Incremented before use, so ids start at 1.
         totalBlocks++;
         block.GetComponent<Block>().initText(value, totalBlocks);
@@ -241,7 +241,7 @@ public class BlockControl : MonoBehaviour
                 if (null != highest)
                 {
                     Vector2 dogPos = new Vector2(-3.3f, highest.position.y);
-                    Transform dog = Object.Instantiate(dogItemTr);
+                    Transform dog = Instantiate(dogItemTr);
                     dog.position = dogPos;
                     dog.GetComponent<DogItem>().play(dogPos);
                     return true;
@@ -309,7 +309,7 @@ public class BlockControl : MonoBehaviour
         {
             willWaringLst.Add(target);
         }
-        highestPosY = ((target.localPosition.y > highestPosY) ? target.localPosition.y : highestPosY);
+        highestPosY = target.localPosition.y > highestPosY ? target.localPosition.y : highestPosY;
         moveOverNum++;
         // The last coroutine to finish runs moveOver once for the whole rise.
         if (moveOverNum == moveNum)
@@ -364,10 +364,10 @@ public class BlockControl : MonoBehaviour
         }
         // Odd rounds add six blocks and even rounds add five. Each count has its own spacing and
         // start, and every block gets a random jitter of up to offset either way.
-        int rowCount = ((GameMgr.inst().shootControl.round % 2 != 0) ? 6 : 5);
-        float gap = ((rowCount == 5) ? blockGap5 : blockGap6);
-        Vector2 startPos = ((rowCount == 5) ? startPos5 : startPos6);
-        Vector2 offset = ((rowCount == 5) ? offsetXY5 : offsetXY6);
+        int rowCount = GameMgr.inst().shootControl.round % 2 != 0 ? 6 : 5;
+        float gap = rowCount == 5 ? blockGap5 : blockGap6;
+        Vector2 startPos = rowCount == 5 ? startPos5 : startPos6;
+        Vector2 offset = rowCount == 5 ? offsetXY5 : offsetXY6;
         for (int i = 0; i < rowCount; i++)
         {
             Vector2 pos = startPos + new Vector2(i * gap, 0f) + offset * Random.Range(-1f, 1f);

@@ -3,10 +3,6 @@ using DG.Tweening;
 
 public class DestroyTime : MonoBehaviour {
 
-	public DestroyTime () {
-	
-	}
-	
 	public void StartRun(){
 		GetComponent<ParticleSystem>().Play();
 		// After two seconds the effect returns to the pool; the particles must finish within that

@@ -28,10 +28,10 @@ public class DogItem : MonoBehaviour
         // Holds the ation state during the 3.8s run 7 units right. It then restores the prior
         // state and removes the dog.
         GameMgr.inst().setGameState(gameState.ation);
-        DOTween.Sequence().Append(base.transform.DOMove(pos + new Vector2(7f, 0f), 3.8f)).AppendCallback(delegate
+        DOTween.Sequence().Append(transform.DOMove(pos + new Vector2(7f, 0f), 3.8f)).AppendCallback(delegate
         {
             GameMgr.inst().setGameState(GameMgr.inst().GetPreGameState());
-            Object.Destroy(base.gameObject);
+            Destroy(gameObject);
         });
     }
 }

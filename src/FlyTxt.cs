@@ -2,10 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 public class FlyTxt : MonoBehaviour {
 
-	public FlyTxt () {
-	
-	}
-	
 	public void fly(){
 
 
